@@ -1,0 +1,99 @@
+using System;
+using Fisobs.Core;
+using Fisobs.Items;
+using Fisobs.Properties;
+using Fisobs.Sandbox;
+using MultiplayerUnlocks;
+using RWCustom;
+using UnityEngine;
+using Random = UnityEngine.Random;
+
+namespace Artificers_Arsenal
+{
+    public class AssaultRifleFisob : Fisob
+    {
+        public static readonly AbstractPhysicalObject.AbstractObjectType AssaultRifle =
+            new("GenericAssaultRifle", true);
+
+        public static readonly SandboxUnlockID GenericAssaultRifleUnlock = new(nameof(GenericAssaultRifleUnlock), true);
+
+        public AssaultRifleFisob() : base(AssaultRifle)
+        {
+            SandboxPerformanceCost = new(0.35f, 0f);
+
+
+            RegisterUnlock(GenericAssaultRifleUnlock);
+
+            if (Plugin.allGunsInSandbox)
+            {
+                for (var i = 13; i <= 19; i++)
+                    RegisterUnlock(new($"GenericGunUnlock{i}", true), null, i + 1);
+            }
+
+            Icon = new GunIcon();
+        }
+
+        public override AbstractPhysicalObject Parse(World world, EntitySaveData entitySaveData, SandboxUnlock unlock)
+        {
+            var abstractDataSplit = entitySaveData.CustomData.Split(';');
+            if (abstractDataSplit.Length < 3)
+                abstractDataSplit = new[] { "999", "AGeneric", "" };
+
+            var abstractGun = new AbstractGenericGun(world, entitySaveData.Pos, entitySaveData.ID, AssaultRifle)
+            {
+                Ammo = int.TryParse(abstractDataSplit[0], out var temp) ? temp : 999
+            };
+            abstractGun.currentFireMode = Enum.TryParse<AbstractGenericGun.FireMode>(abstractDataSplit[2], out var temp5)
+                ? temp5 : abstractGun.currentFireMode;
+            if (abstractDataSplit[1] != "AGeneric")
+                abstractGun.gunType.skin =
+                    (AbstractGenericGun.GunType.SkinTypes)Enum.Parse(typeof(AbstractGenericGun.GunType.SkinTypes),
+                        abstractDataSplit[1]);
+            if (unlock is not null)
+            {
+                if (unlock.Data is not 0)
+                {
+                    abstractGun.gunType =
+                        new AbstractGenericGun.GunType(abstractGun.type,
+                            (AbstractGenericGun.GunType.SkinTypes)(unlock.Data - 1));
+                    abstractGun.currentFireMode = abstractGun.gunType.Stats.auto
+                        ? AbstractGenericGun.FireMode.auto
+                        : AbstractGenericGun.FireMode.semi;
+                }
+                else if (Plugin.allGunsInSandbox || Random.value < 0.05)
+                {
+                    abstractGun.gunType.RandomizeSkin();
+                }
+
+                abstractGun.Ammo = abstractGun.gunType.Stats.maxAmmo;
+            }
+
+            abstractGun.Ammo = Mathf.Min(abstractGun.Ammo, abstractGun.gunType.Stats.maxAmmo);
+
+            return abstractGun;
+        }
+
+        public override ItemProperties Properties(PhysicalObject forObject)
+        {
+            return new GenericGunProperties(forObject as GenericGun);
+        }
+
+        public class GunIcon : Icon
+        {
+            public override int Data(AbstractPhysicalObject apo)
+            {
+                return 0;
+            }
+
+            public override Color SpriteColor(int data)
+            {
+                return Color.white;
+            }
+
+            public override string SpriteName(int data)
+            {
+                return data is not 0 ? "GenericAssaultRifleSkin:" + typeof(AbstractGenericGun.GunType.SkinTypes).GetEnumName(data - 1) : "icon_GenericAssaultRifle";
+            }
+        }
+    }
+}
