@@ -3,7 +3,7 @@ using Fisobs.Core;
 using Fisobs.Items;
 using Fisobs.Properties;
 using Fisobs.Sandbox;
-using MultiplayerUnlocks;
+using static MultiplayerUnlocks;
 using RWCustom;
 using UnityEngine;
 using Random = UnityEngine.Random;
@@ -59,8 +59,8 @@ namespace Artificers_Arsenal
                         new AbstractGenericGun.GunType(abstractGun.type,
                             (AbstractGenericGun.GunType.SkinTypes)(unlock.Data - 1));
                     abstractGun.currentFireMode = abstractGun.gunType.Stats.auto
-                        ? AbstractGenericGun.FireMode.auto
-                        : AbstractGenericGun.FireMode.semi;
+                        ? AbstractGenericGun.FireMode.Auto
+                        : AbstractGenericGun.FireMode.Semi;
                 }
                 else if (Plugin.allGunsInSandbox || Random.value < 0.05)
                 {
