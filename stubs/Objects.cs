@@ -25,8 +25,6 @@ public class ExtEnum<T> where T : ExtEnum<T>
         }
     }
 
-    public int index => values.entries.IndexOf(value);
-
     public static bool operator ==(ExtEnum<T> a, ExtEnum<T> b) => a?.value == b?.value;
     public static bool operator !=(ExtEnum<T> a, ExtEnum<T> b) => !(a == b);
     public override bool Equals(object obj) => obj is ExtEnum<T> other && other.value == value;

@@ -155,9 +155,7 @@ namespace UnityEngine.Diagnostics
 {
     public enum ForcedCrashCategory
     {
-        AccessViolation,
-        FatalError,
-        Abort
+        FatalError
     }
 
     public static class Utils
