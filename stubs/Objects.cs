@@ -249,6 +249,7 @@ public class PhysicalObject : UpdatableAndDeletable
     // A held object stays in its holder's hand; a loose one falls, slows and stops at solid tiles.
     public override void Update(bool eu)
     {
+        abstractPhysicalObject.pos = room.GetWorldCoordinate(firstChunk.pos);
         foreach (BodyChunk chunk in bodyChunks)
         {
             chunk.lastPos = chunk.pos;

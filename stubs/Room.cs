@@ -85,9 +85,9 @@ public class Room
         return new ChunkSoundEmitter { chunk = chunk, volume = vol, pitch = pitch };
     }
 
-    public void PlaySound(SoundID soundId, Vector2 pos, float vol, float pitch)
+    public ChunkSoundEmitter PlaySound(SoundID soundId, Vector2 pos, float vol, float pitch)
     {
-        playedSounds.Add(soundId);
+        return PlaySound(soundId, null, false, vol, pitch);
     }
 
     public void InGameNoise(Noise.InGameNoise noise)
