@@ -634,12 +634,16 @@ public class ScavengerAI
         Room room = scavenger.room;
         Vector2 head = scavenger.mainBodyChunk.pos;
         int freeHand = Array.IndexOf(scavenger.grasps, null);
-        PhysicalObject best = room.physicalObjects.SelectMany(l => l)
-            .Where(o => !(o is Creature) && o.grabbedBy.Count == 0 && Vector2.Distance(o.firstChunk.pos, head) < 60f)
-            .OrderByDescending(o => Math.Max(CollectScore(o, false), WeaponScore(o, true))).FirstOrDefault();
-        if (freeHand >= 0 && best != null && Math.Max(CollectScore(best, false), WeaponScore(best, true)) > 0)
+        if (freeHand >= 0)
         {
-            scavenger.Grab(best, freeHand);
+            var best = room.physicalObjects.SelectMany(l => l)
+                .Where(o => !(o is Creature) && o.grabbedBy.Count == 0 && Vector2.Distance(o.firstChunk.pos, head) < 60f)
+                .Select(o => (obj: o, score: Math.Max(CollectScore(o, false), WeaponScore(o, true))))
+                .OrderByDescending(c => c.score).FirstOrDefault();
+            if (best.score > 0)
+            {
+                scavenger.Grab(best.obj, freeHand);
+            }
         }
         Creature target = room.physicalObjects[1].OfType<Creature>()
             .Where(c => !(c is Scavenger) && !c.dead && VisualContact(c.mainBodyChunk.pos, 0f))
