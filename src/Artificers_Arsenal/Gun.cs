@@ -420,6 +420,7 @@ namespace Artificers_Arsenal
                         if (reloadCounter > Mathf.Lerp(0.5f + (1 - scavenger.abstractCreature.personality.nervous) / 3 + scavenger.abstractCreature.personality.energy / 2, 120, 240))
                         {
                             Abstr.Ammo = Stats.maxAmmo;
+                            reloadCounter = 0;
                             room.PlaySound(Abstr.gunType.skin == AbstractGenericGun.GunType.SkinTypes.ChieftainsHip ? Plugin.RevolverChamberSpin : SoundID.Gate_Clamp_Lock, firstChunk, false, 2f, 1.2f);
                         }
                     }
@@ -562,6 +563,7 @@ namespace Artificers_Arsenal
                 }
             };
 
+            ammoLabel?.RemoveFromContainer();
             ammoLabel = new FLabel(Custom.GetDisplayFont(), "")
             {
                 scale = 0.6f
@@ -623,6 +625,7 @@ namespace Artificers_Arsenal
             if (!sLeaser.deleteMeNextFrame && (slatedForDeletetion || room != rCam.room))
             {
                 sLeaser.CleanSpritesAndRemove();
+                ammoLabel.RemoveFromContainer();
             }
         }
 

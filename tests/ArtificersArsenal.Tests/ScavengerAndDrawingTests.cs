@@ -33,6 +33,9 @@ namespace ArtificersArsenal.Tests
             Assert.Equal(0, gun.Abstr.Ammo);
             arena.Press(1, None);
             Assert.Equal(12, gun.Abstr.Ammo);
+            gun.Abstr.Ammo = 0;
+            arena.Press(1, None);
+            Assert.Equal(0, gun.Abstr.Ammo);
         }
 
         [Fact]
@@ -47,6 +50,12 @@ namespace ArtificersArsenal.Tests
             Assert.True(sprites[1].isVisible);
             Assert.InRange(((CustomFSprite)sprites[1]).vertices[2].x, 299f, 301f);
             Assert.Equal(("6/6", 1f), (gun.ammoLabel.text, gun.ammoLabel.alpha));
+            FLabel firstLabel = gun.ammoLabel;
+            arena.game.cameras[0].spriteLeasers.Single(s => s.drawableObject == gun).CleanSpritesAndRemove();
+            arena.Draw();
+            arena.Draw();
+            Assert.Null(firstLabel.container);
+            sprites = arena.game.cameras[0].spriteLeasers.Single(s => s.drawableObject == gun).sprites;
 
             arena.Press(1, RightThrw);
             arena.Draw();
@@ -55,7 +64,7 @@ namespace ArtificersArsenal.Tests
             gun.Destroy();
             arena.Press(3, None);
             arena.Draw();
-            Assert.All(sprites.Append(tracer), s => Assert.Null(s.container));
+            Assert.All(sprites.Append(tracer).Append<FNode>(gun.ammoLabel), s => Assert.Null(s.container));
         }
     }
 }
