@@ -482,7 +482,7 @@ namespace Artificers_Arsenal
 				}
 			}
 
-            public string SkinName => typeof(SkinTypes).GetEnumName((int)this.skin);
+            public string SkinName => typeof(SkinTypes).GetEnumName(this.skin);
 
 			public GunType(AbstractObjectType type, SkinTypes skin = SkinTypes.RGeneric)
             {

@@ -85,7 +85,7 @@ namespace Artificers_Arsenal
         public GenericGun(AbstractGenericGun abstr) : base(abstr)
         {
             bodyChunks = new BodyChunk[1];
-            bodyChunks[0] = new BodyChunk(this, 0, new Vector2(0f, 0f), 5f, Stats.mass);
+            bodyChunks[0] = new BodyChunk(this, 0, Vector2.zero, 5f, Stats.mass);
             bodyChunkConnections = new BodyChunkConnection[0];
             airFriction = 0.999f;
             gravity = 0.9f;
@@ -192,7 +192,7 @@ namespace Artificers_Arsenal
                     {
                         targetAimDir = controlSetup.player.controllers.Joysticks[0].Axes2D[1].value;
                     }
-                    else if (input.analogueDir != new Vector2(0,0))
+                    else if (input.analogueDir != Vector2.zero)
                     {
                         targetAimDir = input.analogueDir;
                     }
@@ -205,7 +205,7 @@ namespace Artificers_Arsenal
                         targetAimDir.x += 0.1f;
                     }
 
-                    if((Player.AnimationIndex)player.animation == Player.AnimationIndex.Flip && Stats.mass < 0.4f)
+                    if(player.animation == Player.AnimationIndex.Flip && Stats.mass < 0.4f)
                     {
                         if (OtherHandGunIsGenericGun && grabbedBy[0].graspUsed == 1)
                         {
@@ -260,7 +260,7 @@ namespace Artificers_Arsenal
                         {
                             if (reloadCounter == (int)(20 * (freeReload && bulletSource == null ? freeReloadMultiplier : 1)))
                             {
-                                if ((freeReload || (AbstractPhysicalObject.AbstractObjectType)Abstr.type == RevolverFisob.Revolver) || (AbstractPhysicalObject.AbstractObjectType)Abstr.type == PistolFisob.Pistol)
+                                if ((freeReload || Abstr.type == RevolverFisob.Revolver) || Abstr.type == PistolFisob.Pistol)
                                 {
                                     spinTime = 10;
                                 }
@@ -271,7 +271,7 @@ namespace Artificers_Arsenal
                             }
                         }
                         player.swallowAndRegurgitateCounter = 5;
-                        selectorAlpha = (fireModeMenuHideWhenMoving && (input.x != 0 || input.y != 0)) || ((Abstr.gunType.skin != AbstractGenericGun.GunType.SkinTypes.ChieftainsHip || Abstr.Ammo <= 0) && (AbstractPhysicalObject.AbstractObjectType)Abstr.type == RevolverFisob.Revolver) ? Mathf.Max(selectorAlpha - 0.1f, 0) : Mathf.Min(selectorAlpha + 0.1f, Mathf.Clamp01((reloadCounter - (50 * (freeReload && Abstr.Ammo < Abstr.gunType.Stats.maxAmmo ? freeReloadMultiplier : 1))) / 10f));
+                        selectorAlpha = (fireModeMenuHideWhenMoving && (input.x != 0 || input.y != 0)) || ((Abstr.gunType.skin != AbstractGenericGun.GunType.SkinTypes.ChieftainsHip || Abstr.Ammo <= 0) && Abstr.type == RevolverFisob.Revolver) ? Mathf.Max(selectorAlpha - 0.1f, 0) : Mathf.Min(selectorAlpha + 0.1f, Mathf.Clamp01((reloadCounter - (50 * (freeReload && Abstr.Ammo < Abstr.gunType.Stats.maxAmmo ? freeReloadMultiplier : 1))) / 10f));
 
                         if (selectorAlpha > 0.5f)
                         {
@@ -306,14 +306,14 @@ namespace Artificers_Arsenal
                                 {
                                     flag = false;
                                     loopCount++;
-                                    if (FireModeUnsupported((AbstractGenericGun.FireMode)((int)Abstr.currentFireMode + (increment ? 1 : 0))))
+                                    if (FireModeUnsupported(Abstr.currentFireMode + (increment ? 1 : 0)))
                                     {
                                         increment = true;
                                         flag = true;
                                     }
                                     if (increment)
                                     {
-                                        if ((int)Abstr.currentFireMode < 3)
+                                        if (Abstr.currentFireMode < AbstractGenericGun.FireMode.Burst)
                                         {
                                             Abstr.currentFireMode++;
                                         }
