@@ -41,10 +41,10 @@ namespace Artificers_Arsenal
 
             var abstractGun = new AbstractGenericGun(world, entitySaveData.Pos, entitySaveData.ID, AssaultRifle)
             {
-                Ammo = int.TryParse(abstractDataSplit[0], out var temp) ? temp : 999
+                Ammo = int.TryParse(abstractDataSplit[0], out var ammo) ? ammo : 999
             };
-            abstractGun.currentFireMode = Enum.TryParse<AbstractGenericGun.FireMode>(abstractDataSplit[2], out var temp5)
-                ? temp5 : abstractGun.currentFireMode;
+            abstractGun.currentFireMode = Enum.TryParse<AbstractGenericGun.FireMode>(abstractDataSplit[2], out var fireMode)
+                ? fireMode : abstractGun.currentFireMode;
             if (abstractDataSplit[1] != "AGeneric")
                 abstractGun.gunType.skin =
                     (AbstractGenericGun.GunType.SkinTypes)Enum.Parse(typeof(AbstractGenericGun.GunType.SkinTypes),

@@ -299,17 +299,17 @@ namespace Artificers_Arsenal
                             }
                             if (input.thrw && !player.input[1].thrw)
                             {
-                                bool flag = true;
+                                bool searching = true;
                                 int loopCount = 0;
                                 bool increment = true;
-                                while (flag)
+                                while (searching)
                                 {
-                                    flag = false;
+                                    searching = false;
                                     loopCount++;
                                     if (FireModeUnsupported(Abstr.currentFireMode + (increment ? 1 : 0)))
                                     {
                                         increment = true;
-                                        flag = true;
+                                        searching = true;
                                     }
                                     if (increment)
                                     {
@@ -583,7 +583,7 @@ namespace Artificers_Arsenal
 
             if (Stats.laserColor != null)
             {
-                Vector2 a = Vector2.Lerp(lastFirePos, FirePos, timeStacker);
+                Vector2 laserStart = Vector2.Lerp(lastFirePos, FirePos, timeStacker);
                 float alpha = Mathf.Lerp(lastLaserAlpha, laserAlpha, timeStacker);
                 if (!(alpha > 0f) || laserHitPos == null)
                 {
@@ -598,8 +598,8 @@ namespace Artificers_Arsenal
                     ((CustomFSprite)sLeaser.sprites[1]).verticeColors[1] = Custom.RGB2RGBA(color, alpha);
                     ((CustomFSprite)sLeaser.sprites[1]).verticeColors[2] = Custom.RGB2RGBA(color, (float)Math.Pow(alpha, 2) * 0.95f);
                     ((CustomFSprite)sLeaser.sprites[1]).verticeColors[3] = Custom.RGB2RGBA(color, (float)Math.Pow(alpha, 2) * 0.95f);
-                    ((CustomFSprite)sLeaser.sprites[1]).MoveVertice(0, a + Custom.PerpendicularVector(aimDir) * 0.6f - camPos);
-                    ((CustomFSprite)sLeaser.sprites[1]).MoveVertice(1, a - Custom.PerpendicularVector(aimDir) * 0.6f - camPos);
+                    ((CustomFSprite)sLeaser.sprites[1]).MoveVertice(0, laserStart + Custom.PerpendicularVector(aimDir) * 0.6f - camPos);
+                    ((CustomFSprite)sLeaser.sprites[1]).MoveVertice(1, laserStart - Custom.PerpendicularVector(aimDir) * 0.6f - camPos);
                     ((CustomFSprite)sLeaser.sprites[1]).MoveVertice(2, laserHitPos.Value - Custom.PerpendicularVector(aimDir) * 0.6f - camPos);
                     ((CustomFSprite)sLeaser.sprites[1]).MoveVertice(3, laserHitPos.Value + Custom.PerpendicularVector(aimDir) * 0.6f - camPos);
                 }

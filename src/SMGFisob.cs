@@ -41,14 +41,14 @@ namespace Artificers_Arsenal
 
             var abstractGun = new AbstractGenericGun(world, entitySaveData.Pos, entitySaveData.ID, SMG)
             {
-                Ammo = int.TryParse(abstractDataSplit[0], out var temp) ? temp : 999
+                Ammo = int.TryParse(abstractDataSplit[0], out var ammo) ? ammo : 999
             };
             if (abstractDataSplit[1] != "SGeneric")
                 abstractGun.gunType.skin =
                     (AbstractGenericGun.GunType.SkinTypes)Enum.Parse(typeof(AbstractGenericGun.GunType.SkinTypes),
                         abstractDataSplit[1]);
-            abstractGun.currentFireMode = Enum.TryParse<AbstractGenericGun.FireMode>(abstractDataSplit[2], out var temp5)
-                ? temp5 : abstractGun.currentFireMode;
+            abstractGun.currentFireMode = Enum.TryParse<AbstractGenericGun.FireMode>(abstractDataSplit[2], out var fireMode)
+                ? fireMode : abstractGun.currentFireMode;
             if (unlock is not null)
             {
                 if (unlock.Data is not 0)
