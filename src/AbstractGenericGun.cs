@@ -49,7 +49,7 @@ namespace Artificers_Arsenal
             {
 
                 Gunstats = new();
-				GunStats ts = new()
+				GunStats R = new()
                 {
                     maxAmmo = 6,
                     reloadAmount = 3,
@@ -80,10 +80,10 @@ namespace Artificers_Arsenal
 
                 for (int i = 0; i < 6; i++)
                 {
-                    Gunstats.Add((SkinTypes)i, new(ts));
+                    Gunstats.Add((SkinTypes)i, new(R));
                 }
 
-				Gunstats.Add(SkinTypes.BIG_IRON, new(ts));
+				Gunstats.Add(SkinTypes.BIG_IRON, new(R));
                 Gunstats[SkinTypes.BIG_IRON].BIG_IRON = true;
                 Gunstats[SkinTypes.BIG_IRON].gunRecoil = 900;
                 Gunstats[SkinTypes.BIG_IRON].mass = 2;
@@ -100,7 +100,7 @@ namespace Artificers_Arsenal
                 Gunstats[SkinTypes.BIG_IRON].fireOffset = new (135, 75);
 
 
-                Gunstats.Add(SkinTypes.ChieftainsHip, new(ts));
+                Gunstats.Add(SkinTypes.ChieftainsHip, new(R));
 				Gunstats[SkinTypes.ChieftainsHip].fireOffset = new(12, 10);
                 Gunstats[SkinTypes.ChieftainsHip].spriteAnchorX = 0.2f;
                 Gunstats[SkinTypes.ChieftainsHip].Firerate = 20;
@@ -375,7 +375,7 @@ namespace Artificers_Arsenal
 				Gunstats[SkinTypes.Mac10].spriteAnchorY = 0.6f;
 				Gunstats[SkinTypes.Mac10].spriteAnchorX = 0.45f;
 				#endregion
-				#region M1Thimpson
+				#region M1Thompson
 				Gunstats[SkinTypes.M1Thompson].mass = .5f;
 				Gunstats[SkinTypes.M1Thompson].maxAmmo = 60;
 				Gunstats[SkinTypes.M1Thompson].reloadAmount = 30;
@@ -620,8 +620,7 @@ namespace Artificers_Arsenal
                     fireSound = parent.fireSound;
 					bulletSize = parent.bulletSize;
 					secondHandHold = parent.secondHandHold;
-					suppresed = parent.suppresed
-		;
+					suppresed = parent.suppresed;
 				}
             }
         }
