@@ -112,7 +112,7 @@ namespace ArtificersArsenal.Tests
         [InlineData(true, 12, false)]
         public void MouseButtonsThrowAndPickUpForKeyboardPlayers(bool gamePad, int ammoAfterLeftClick, bool pickedUpOnRightClick)
         {
-            // The first commit saves mouse throw under the key "...MousePckp" and mouse pickup under "...MouseThrw".
+            // ArsenalSettings saves mouse throw under the key "...MousePckp" and mouse pickup under "...MouseThrw".
             Arena arena = Start(("ArtiArsenalMousePckp", true), ("ArtiArsenalMouseThrw", true));
             Player player = arena.AddPlayer(5, 1, gamePad);
             var gun = (GenericGun)arena.AddItem("GenericPistol", 5, 1, "12;PGeneric;Semi");
